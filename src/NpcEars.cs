@@ -1,0 +1,40 @@
+using UnityEngine;
+
+public class NpcEars : MonoBehaviour {
+
+		public static float hearSpeedThreshold = 0.7f;
+
+		private NpcAI ai;
+
+		private PlayerController player;
+
+		void Start() {
+				ai = transform.parent.GetComponent<NpcAI>();
+				player = GameObject.FindWithTag("Player").GetComponent<PlayerController>();
+		}
+
+		void OnTriggerStay(Collider other) {
+				if (other.tag == "Player") {
+						bool condition = player.currentSpeed > hearSpeedThreshold && other.gameObject.GetComponent<ICharacter>().IsAlive();
+						if (condition) {
+								ai.IsHearEnemy = true;
+								StopAllCoroutines();
+						} else {
+								CantHear();
+						}
+				}
+		}
+
+		void OnTriggerExit(Collider other) {
+				if (other.tag == "Player") {
+						CantHear();
+				}
+		}
+
+		private void CantHear() {
+				StartCoroutine(Actions.DelayCall(() => {
+						ai.IsHearEnemy = false;
+				}, 2f));
+		}
+
+}

@@ -1,0 +1,15 @@
+using UnityEngine;
+
+public class SoundController : MonoBehaviour {
+
+	public AudioClip[] stepSounds;
+	public AudioClip[] hitSounds;
+    public AudioClip[] howlSounds;
+
+    public static SoundController Instance()
+    {
+        // Searches by tag on every call and needs an object tagged GameController.
+        return GameObject.FindWithTag("GameController").GetComponent<SoundController>();
+    }
+	
+}
