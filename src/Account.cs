@@ -133,9 +133,8 @@ public static class Account
             {
                 BinaryFormatter bf = new BinaryFormatter();
                 bf.Binder = new AccountStorableDataBinder();
-                FileStream file = File.Open(Application.persistentDataPath + "/savegoat.ass", FileMode.Open);
-                storableData = (AccountStorableData)bf.Deserialize(file);
-                file.Close();
+                using (FileStream file = File.Open(Application.persistentDataPath + "/savegoat.ass", FileMode.Open))
+                    storableData = (AccountStorableData)bf.Deserialize(file);
 
                 IsNewGame = false;
             }
