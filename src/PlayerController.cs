@@ -373,7 +373,7 @@ public class PlayerController : ICharacter
 	{
 		member.attackMin = Account.packMemberAttackMin[Account.PackMembersGrowOnLvl];
 		member.attackMax = Account.packMemberAttackMax[Account.PackMembersGrowOnLvl];
-		member.crit = Account.packMemberAttackMax[Account.PackMembersGrowOnLvl];
+		member.crit = Account.packMemberCrit[Account.PackMembersGrowOnLvl];
 		member.transform.localScale = new Vector3(Account.packMemberSize[Account.PackMembersGrowOnLvl], Account.packMemberSize[Account.PackMembersGrowOnLvl], Account.packMemberSize[Account.PackMembersGrowOnLvl]);
 	}
 
