@@ -97,7 +97,7 @@ public static class GameStart
 		popup.text = "";
 		popup.gameObject.AddComponent<PopupLabel>();
 		var at = Obj("AttackTrigger", go);
-		Box(at, V(0, 1, 1.5f), V(2, 2, 3), true);
+		Box(at, V(0, 1, 2), V(3, 2, 4), true);
 		at.AddComponent<AttackCollider>();
 		return c;
 	}
@@ -109,9 +109,11 @@ public static class GameStart
 		n.MIN_EXP = e1;
 		n.MAX_EXP = e2;
 		n.isFlying = flying;
+		// The eyes see ahead only, so a wolf behind the animal stays hidden.
 		var eyes = Add<SphereCollider>(n.gameObject, "Eyes");
 		eyes.isTrigger = true;
-		eyes.radius = 15;
+		eyes.center = V(0, 1, 6);
+		eyes.radius = 5.5f;
 		eyes.gameObject.AddComponent<NpcEyes>();
 		var ears = Add<SphereCollider>(n.gameObject, "Ears");
 		ears.isTrigger = true;

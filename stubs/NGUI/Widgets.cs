@@ -16,7 +16,7 @@ public class UILabel : UIWidget
 {
 	public string text = "";
 	public Font trueTypeFont;
-	internal override string Shows() => With("\"" + text + "\"");
+	internal override string Shows() => With("\"" + text + "\"" + (trueTypeFont != null ? " font " + trueTypeFont.name : ""));
 }
 
 public class UITexture : UIWidget

@@ -2,6 +2,7 @@
 // render settings, particles, key codes and languages. Nothing is drawn or played: the screen text shows them.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 
 namespace UnityEngine
@@ -20,7 +21,7 @@ namespace UnityEngine
 			}
 		}
 
-		internal override string Shows() { return "fov " + fieldOfView.ToString("0.#"); }
+		internal override string Shows() { return "fov " + fieldOfView.ToString("0.#", CultureInfo.InvariantCulture); }
 	}
 
 	public class Animator : Behaviour

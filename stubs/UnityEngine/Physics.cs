@@ -113,11 +113,19 @@ namespace UnityEngine
 			return near <= far;
 		}
 
+		// A sphere against the other's bounds; else the two bounds.
 		static bool Overlap(Collider a, Collider b)
 		{
+			if (b is SphereCollider) { var t = a; a = b; b = t; }
 			Vector3 amin, amax, bmin, bmax;
 			a.Bounds(out amin, out amax);
 			b.Bounds(out bmin, out bmax);
+			if (a is SphereCollider)
+			{
+				var c = (amin + amax) / 2;
+				var q = new Vector3(Mathf.Clamp(c.x, bmin.x, bmax.x), Mathf.Clamp(c.y, bmin.y, bmax.y), Mathf.Clamp(c.z, bmin.z, bmax.z));
+				return Vector3.Distance(c, q) < (amax.x - amin.x) / 2;
+			}
 			return amin.x < bmax.x && bmin.x < amax.x && amin.y < bmax.y && bmin.y < amax.y && amin.z < bmax.z && bmin.z < amax.z;
 		}
 
