@@ -112,7 +112,7 @@ public static class GameStart
 		// The eyes see ahead only, so a wolf behind the animal stays hidden.
 		var eyes = Add<SphereCollider>(n.gameObject, "Eyes");
 		eyes.isTrigger = true;
-		eyes.center = V(0, 1, 6);
+		eyes.center = V(0, 1, 7);
 		eyes.radius = 5.5f;
 		eyes.gameObject.AddComponent<NpcEyes>();
 		var ears = Add<SphereCollider>(n.gameObject, "Ears");

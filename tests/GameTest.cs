@@ -36,15 +36,21 @@ public abstract class GameTest
 		Host.Run(0.1f);
 	}
 
-	// Runs example commands and returns what they printed.
-	protected static string Run(params string[] lines)
+	// What the action printed.
+	protected static string Printed(Action action)
 	{
 		var old = Console.Out;
 		var output = new StringWriter();
 		Console.SetOut(output);
-		try { foreach (var line in lines) Commands.Run(line); }
+		try { action(); }
 		finally { Console.SetOut(old); }
 		return output.ToString();
+	}
+
+	// Runs example commands and returns what they printed.
+	protected static string Run(params string[] lines)
+	{
+		return Printed(() => { foreach (var line in lines) Commands.Run(line); });
 	}
 
 	protected static GameObject Obj(string name) { return Host.FindAny(name); }

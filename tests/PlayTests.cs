@@ -191,10 +191,10 @@ public class PlayTests : GameTest
 		Assert.Contains(first.name, new[] { "Hare(Clone)", "Deer(Clone)" });
 		Assert.InRange(Vector3.Distance(next, player.transform.position), 29, 46);
 		Account.Level = 21;
-		player.transform.position = new Vector3(20, 0, 20);
+		player.transform.position = new Vector3(60, 0, 60);
 		Run("wait 5");
 		Assert.True(first == null);
-		Assert.True(next.x >= 85 && next.z >= 85);
+		Assert.True(next.x == 85 && next.z >= 85);
 		Assert.Contains(spawner.targetNpc.name, new[] { "Boar(Clone)", "Elk(Clone)", "Bison(Clone)", "Bear(Clone)" });
 		Assert.True(Obj("MapDot").activeSelf);
 	}

@@ -8,7 +8,15 @@ public class UIWidget : MonoBehaviour
 	public int width, height;
 	public Vector2 localSize => new Vector2(width, height);
 	public void SetDimensions(int w, int h) { width = w; height = h; }
-	protected string With(string s) => alpha == 1 ? s : (s == null ? "" : s + " ") + "alpha " + alpha.ToString(CultureInfo.InvariantCulture);
+	// What the widget shows, then where it stands and turns on the screen and its alpha, when not the defaults.
+	protected string With(string s)
+	{
+		var z = (int)System.Math.Round(transform.rotation.eulerAngles.z) % 360;
+		var p = (Vector2)transform.localPosition;
+		s = (s == null ? "" : s + " ") + (p.magnitude > 0.05f ? "at " + p + " " : "") + (z != 0 ? "turned " + (z > 180 ? z - 360 : z) + " " : "")
+			+ (alpha != 1 ? "alpha " + alpha.ToString(CultureInfo.InvariantCulture) : "");
+		return s == "" ? null : s.TrimEnd();
+	}
 	internal override string Shows() => With(null);
 }
 
