@@ -21,7 +21,7 @@ namespace UnityEngine
 			}
 		}
 
-		internal override string Shows() { return "fov " + fieldOfView.ToString("0.#", CultureInfo.InvariantCulture); }
+		internal override string Shows() { return "fov " + fieldOfView.ToString("0.#", CultureInfo.InvariantCulture) + " turned " + transform.eulerAngles; }
 	}
 
 	public class Animator : Behaviour

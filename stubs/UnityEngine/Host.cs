@@ -12,7 +12,7 @@ namespace UnityEngine
 {
 	public static class Host
 	{
-		public const float FrameTime = 0.02f;
+		const float FrameTime = 0.02f;
 		public static bool QuitRequested;
 		internal static List<GameObject> roots = new List<GameObject>();
 		internal static Dictionary<string, Object> prefabs = new Dictionary<string, Object>();

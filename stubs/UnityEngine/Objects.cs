@@ -46,7 +46,7 @@ namespace UnityEngine
 		internal void Attach(Component c) { c.gameObject = this; components.Add(c); }
 
 		public bool activeSelf { get { return active; } }
-		public bool activeInHierarchy { get { return active && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); } }
+		internal bool activeInHierarchy { get { return active && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); } }
 
 		public void SetActive(bool value)
 		{
