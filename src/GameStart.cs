@@ -144,6 +144,7 @@ public static class GameStart
 		dn.light.to = new Color(0.1f, 0.1f, 0.35f);
 		dn.daySkyBox = new Material { name = "DaySky" };
 		dn.nightSkyBox = new Material { name = "NightSky" };
+		RenderSettings.skybox = dn.daySkyBox;
 
 		Box(Obj("Ground"), V(325, -0.5f, 325), V(700, 1, 700));
 		var pond = Obj("Pond");

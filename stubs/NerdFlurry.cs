@@ -5,10 +5,9 @@ using UnityEngine;
 
 public class NerdFlurry
 {
-	public void StartSession(string apiKey) => Debug.Log("[Flurry] session started");
-	public void EndSession() => Debug.Log("[Flurry] session ended");
-	public void LogEvent(string name, bool timed) => Debug.Log("[Flurry] event " + name);
-	public void LogEvent(string name, Dictionary<string, string> parameters, bool timed)
-		=> Debug.Log("[Flurry] event " + name + " {" + string.Join(", ", parameters.Select(p => p.Key + "=" + p.Value)) + "}");
-	public void EndTimedEvent(string name) => Debug.Log("[Flurry] timed event ended " + name);
+	public void StartSession(string apiKey) { Debug.Log("[Flurry] session started"); }
+	public void EndSession() { Debug.Log("[Flurry] session ended"); }
+	public void LogEvent(string name, bool timed) { Debug.Log("[Flurry] event " + name); }
+	public void LogEvent(string name, Dictionary<string, string> parameters, bool timed) { Debug.Log("[Flurry] event " + name + " {" + string.Join(", ", parameters.Select(p => p.Key + "=" + p.Value)) + "}"); }
+	public void EndTimedEvent(string name) { Debug.Log("[Flurry] timed event ended " + name); }
 }

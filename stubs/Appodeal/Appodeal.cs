@@ -25,7 +25,7 @@ namespace AppodealAds.Unity.Api
 		static readonly Dictionary<int, float> loadedAt = new Dictionary<int, float>();
 		static IRewardedVideoAdListener listener;
 
-		static void Load(int type) => loadedAt[type] = Time.realtimeSinceStartup + LOAD_SECONDS;
+		static void Load(int type) { loadedAt[type] = Time.realtimeSinceStartup + LOAD_SECONDS; }
 
 		public static void initialize(string appKey, int adTypes)
 		{
@@ -34,9 +34,9 @@ namespace AppodealAds.Unity.Api
 				if ((adTypes & t) != 0) Load(t);
 		}
 
-		public static void setRewardedVideoCallbacks(IRewardedVideoAdListener l) => listener = l;
+		public static void setRewardedVideoCallbacks(IRewardedVideoAdListener l) { listener = l; }
 
-		public static bool isLoaded(int type) => loadedAt.TryGetValue(type, out float t) && Time.realtimeSinceStartup >= t;
+		public static bool isLoaded(int type) { return loadedAt.TryGetValue(type, out float t) && Time.realtimeSinceStartup >= t; }
 
 		public static bool show(int type)
 		{

@@ -7,10 +7,10 @@ public abstract class UITweener : MonoBehaviour
 	float factor;
 	bool forward = true;
 	public UITweener() { enabled = false; }
-	public void PlayForward() => Play(true);
-	public void PlayReverse() => Play(false);
+	public void PlayForward() { Play(true); }
+	public void PlayReverse() { Play(false); }
 	protected virtual void Play(bool f) { forward = f; enabled = true; }
-	public void ResetToBeginning() => factor = forward ? 0 : 1;
+	public void ResetToBeginning() { factor = forward ? 0 : 1; }
 	protected abstract void Sample(float f);
 	void Update()
 	{
@@ -24,13 +24,13 @@ public abstract class UITweener : MonoBehaviour
 public class TweenPosition : UITweener
 {
 	public Vector3 from, to;
-	protected override void Sample(float f) => transform.localPosition = Vector3.Lerp(from, to, f);
+	protected override void Sample(float f) { transform.localPosition = Vector3.Lerp(from, to, f); }
 }
 
 public class TweenRotation : UITweener
 {
 	public Vector3 from, to;
-	protected override void Sample(float f) => transform.localRotation = Quaternion.Slerp(Quaternion.Euler(from), Quaternion.Euler(to), f);
+	protected override void Sample(float f) { transform.localRotation = Quaternion.Slerp(Quaternion.Euler(from), Quaternion.Euler(to), f); }
 }
 
 public class TweenTransform : UITweener
@@ -56,5 +56,5 @@ public class TweenTransform : UITweener
 public class TweenColor : UITweener
 {
 	public Color from, to;
-	protected override void Sample(float f) => GetComponent<Light>().color = Color.Lerp(from, to, f);
+	protected override void Sample(float f) { GetComponent<Light>().color = Color.Lerp(from, to, f); }
 }

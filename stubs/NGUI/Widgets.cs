@@ -6,7 +6,7 @@ public class UIWidget : MonoBehaviour
 {
 	public float alpha = 1;
 	public int width, height;
-	public Vector2 localSize => new Vector2(width, height);
+	public Vector2 localSize { get { return new Vector2(width, height); } }
 	public void SetDimensions(int w, int h) { width = w; height = h; }
 	// What the widget shows, then where it stands and turns on the screen and its alpha, when not the defaults.
 	protected string With(string s)
@@ -17,26 +17,26 @@ public class UIWidget : MonoBehaviour
 			+ (alpha != 1 ? "alpha " + alpha.ToString(CultureInfo.InvariantCulture) : "");
 		return s == "" ? null : s.TrimEnd();
 	}
-	internal override string Shows() => With(null);
+	internal override string Shows() { return With(null); }
 }
 
 public class UILabel : UIWidget
 {
 	public string text = "";
 	public Font trueTypeFont;
-	internal override string Shows() => With("\"" + text + "\"" + (trueTypeFont != null ? " font " + trueTypeFont.name : ""));
+	internal override string Shows() { return With("\"" + text + "\"" + (trueTypeFont != null ? " font " + trueTypeFont.name : "")); }
 }
 
 public class UITexture : UIWidget
 {
 	public Texture mainTexture;
-	internal override string Shows() => With(mainTexture != null ? "texture " + mainTexture.name : null);
+	internal override string Shows() { return With(mainTexture != null ? "texture " + mainTexture.name : null); }
 }
 
 public class UIProgressBar : MonoBehaviour
 {
 	public float value;
-	internal override string Shows() => "value " + value.ToString("0.00", CultureInfo.InvariantCulture);
+	internal override string Shows() { return "value " + value.ToString("0.00", CultureInfo.InvariantCulture); }
 }
 
 public class UIRoot : MonoBehaviour
@@ -48,7 +48,7 @@ public class UIButtonColor : MonoBehaviour
 {
 	public enum State { Normal, Hover, Pressed, Disabled }
 	public State state;
-	internal override string Shows() => state == State.Normal ? null : "[" + state + "]";
+	internal override string Shows() { return state == State.Normal ? null : "[" + state + "]"; }
 }
 
 public class UICamera : MonoBehaviour

@@ -14,12 +14,11 @@ namespace Prime31
 			Debug.Log("[Alert] " + title + ": " + message + " [" + positiveButton + "] [" + negativeButton + "]");
 		}
 
-		public static void showToast(string text, bool useShortDuration) => Debug.Log("[Toast] " + text);
+		public static void showToast(string text, bool useShortDuration) { Debug.Log("[Toast] " + text); }
 
-		public static void scheduleNotification(long secondsFromNow, string title, string subtitle, string tickerText, string extraData, int requestCode)
-			=> Debug.Log("[Notification] #" + requestCode + " in " + secondsFromNow + " s: " + title + ": " + subtitle);
+		public static void scheduleNotification(long secondsFromNow, string title, string subtitle, string tickerText, string extraData, int requestCode) { Debug.Log("[Notification] #" + requestCode + " in " + secondsFromNow + " s: " + title + ": " + subtitle); }
 
-		public static void cancelNotification(int notificationId) => Debug.Log("[Notification] #" + notificationId + " cancelled");
+		public static void cancelNotification(int notificationId) { Debug.Log("[Notification] #" + notificationId + " cancelled"); }
 	}
 
 	public static class EtceteraAndroidManager
@@ -32,7 +31,7 @@ namespace Prime31
 			var b = a == null ? null : Array.Find(a, x => string.Equals(x, button, StringComparison.OrdinalIgnoreCase));
 			if (b == null) { Debug.Log(a == null ? "[Alert] no alert open" : "[Alert] no such button"); return; }
 			EtceteraAndroid.alert = null;
-			alertButtonClickedEvent?.Invoke(b);
+			if (alertButtonClickedEvent != null) alertButtonClickedEvent(b);
 		}
 	}
 }
