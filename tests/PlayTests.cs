@@ -98,6 +98,7 @@ public class PlayTests : GameTest
 		Run("wait 1.1");
 		Assert.Equal(1, Time.timeScale);
 		Assert.InRange(hidden.HpMax - hidden.HpCurrent, player.AttackMin * 4, player.AttackMax * 4);
+		Assert.False(hidden.IsIdle());
 		Assert.Contains("Crit x4!", Host.Show());
 	}
 

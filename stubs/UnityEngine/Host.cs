@@ -57,7 +57,7 @@ namespace UnityEngine
 
 		public static void Broadcast(string message, object arg)
 		{
-			foreach (var c in Components(true)) if (c is MonoBehaviour) Call(c, message, arg);
+			foreach (var c in Components()) if (c is MonoBehaviour) Call(c, message, arg);
 		}
 
 		// The message to every script on the object; false when none has it.
@@ -103,7 +103,7 @@ namespace UnityEngine
 			Time.deltaTime = FrameTime * Time.timeScale;
 			Time.timeAsDouble += Time.deltaTime;
 			Input.NextFrame();
-			var all = Components(true);
+			var all = Components();
 			foreach (var c in all)
 				if (c is MonoBehaviour m && m.enabled && !m.started && Alive(m))
 				{
@@ -217,9 +217,10 @@ namespace UnityEngine
 			return Objects(g, activeOnly).SelectMany(o => o.components.ToArray());
 		}
 
-		internal static List<Component> Components(bool activeOnly)
+		// The components of the active objects in the scene.
+		internal static List<Component> Components()
 		{
-			return roots.ToArray().SelectMany(g => Tree(g, activeOnly)).ToList();
+			return roots.ToArray().SelectMany(g => Tree(g, true)).ToList();
 		}
 
 		internal static GameObject Search(Func<GameObject, bool> match, bool inactiveToo)

@@ -91,7 +91,7 @@ namespace UnityEngine
 		public static bool Raycast(Ray ray, out RaycastHit hit, float maxDistance)
 		{
 			hit = new RaycastHit { distance = float.MaxValue };
-			foreach (var c in Colliders(Host.Components(true)).Where(c => !c.isTrigger))
+			foreach (var c in Colliders(Host.Components()).Where(c => !c.isTrigger))
 			{
 				Vector3 min, max;
 				c.Bounds(out min, out max);
