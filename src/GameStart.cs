@@ -22,7 +22,7 @@ public static class GameStart
 		};
 		foreach (var n in npcs)
 		{
-			n.tag = "NPC";
+			n.tag = Tags.NPC;
 			Host.RegisterPrefab("NPC/" + n.name, n);
 		}
 		var pack = Npc<PackMemberAI>("NPC-PackMember", A, 0, 0, 100, 10, 20, 8.5f);
@@ -125,7 +125,7 @@ public static class GameStart
 	static void Build()
 	{
 		var gc = Obj("GameController");
-		gc.tag = "GameController";
+		gc.tag = Tags.GameController;
 		gc.AddComponent<HashIDs>();
 		var snd = gc.AddComponent<SoundController>();
 		snd.stepSounds = Clips("step");
@@ -170,7 +170,7 @@ public static class GameStart
 
 		var p = Character<PlayerController>("Player", 100, 10, 20, 8, false);
 		var pg = p.gameObject;
-		pg.tag = "Player";
+		pg.tag = Tags.Player;
 		p.isPlayer = true;
 		p.hpRegen = 5;
 		p.dashSpeed = 8;
