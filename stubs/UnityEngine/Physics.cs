@@ -134,7 +134,8 @@ namespace UnityEngine
 		{
 			var dt = Time.fixedDeltaTime;
 			var colliders = Colliders(all).ToList();
-			var statics = colliders.Where(c => !c.isTrigger && c.Body() == null).ToList();
+			var bodies = colliders.Select(c => c.Body()).ToList();
+			var statics = colliders.Where((c, i) => !c.isTrigger && bodies[i] == null).ToList();
 			foreach (var b in all.OfType<Rigidbody>().Where(b => Host.Alive(b)))
 			{
 				if (b.useGravity) b.velocity.y -= Gravity * dt;
@@ -156,8 +157,7 @@ namespace UnityEngine
 				{
 					Collider a = colliders[i], c = colliders[j];
 					if (!a.isTrigger && !c.isTrigger) continue;
-					Rigidbody ab = a.Body(), cb = c.Body();
-					if (ab == cb || !Overlap(a, c)) continue;
+					if (bodies[i] == bodies[j] || !Overlap(a, c)) continue;
 					now.Add((a, c));
 					Message(a, c, touching.Contains((a, c)) ? "OnTriggerStay" : "OnTriggerEnter");
 				}
