@@ -364,7 +364,7 @@ namespace UnityEngine
 	public static class Application
 	{
 		public static string persistentDataPath { get; set; } =
-			Directory.CreateDirectory(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "WolfGame")).FullName;
+			Directory.CreateDirectory(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.DoNotVerify), "WolfGame")).FullName;
 
 		public static SystemLanguage systemLanguage { get; set; } = Language(CultureInfo.CurrentUICulture.TwoLetterISOLanguageName);
 
