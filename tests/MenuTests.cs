@@ -159,7 +159,11 @@ public class MenuTests : GameTest
 		Run("send DialogScreen Canceled", "wait 0.1");
 		Assert.Equal(1, Time.timeScale);
 		Assert.False(Obj("DialogScreen").activeSelf);
+		Run("press Escape", "release Escape", "wait 0.1", "press Escape", "release Escape", "wait 0.1");
+		Assert.Equal(1, Time.timeScale);
+		Assert.False(Obj("DialogScreen").activeSelf);
 		Run("press Escape", "release Escape", "wait 0.1");
+		Assert.Equal(0, Time.timeScale);
 		File.Delete(SaveFile);
 		Run("send DialogScreen Confirmed", "wait 0.1");
 		Assert.True(File.Exists(SaveFile));

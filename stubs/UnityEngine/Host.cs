@@ -18,6 +18,7 @@ namespace UnityEngine
 		internal static Dictionary<string, Object> prefabs = new Dictionary<string, Object>();
 		internal static bool building;
 		internal static int frame;
+		static int enables;
 		static bool inFrame;
 		static int pendingLevel = -1;
 		static double fixedTime;
@@ -201,7 +202,12 @@ namespace UnityEngine
 		internal static void AwakeTree(GameObject g)
 		{
 			if (!g.activeInHierarchy || !InScene(g)) return;
-			foreach (var c in Tree(g, true).ToList()) if (!c.destroyed && c.gameObject.activeInHierarchy) Awake(c);
+			foreach (var c in Tree(g, true).ToList())
+				if (!c.destroyed && c.gameObject.activeInHierarchy)
+				{
+					c.enabledAt = ++enables;
+					Awake(c);
+				}
 		}
 
 		static IEnumerable<GameObject> Objects(GameObject g, bool activeOnly)
@@ -217,10 +223,10 @@ namespace UnityEngine
 			return Objects(g, activeOnly).SelectMany(o => o.components.ToArray());
 		}
 
-		// The components of the active objects in the scene.
+		// The components of the active objects in the scene, in the order in which they became active.
 		internal static List<Component> Components()
 		{
-			return roots.ToArray().SelectMany(g => Tree(g, true)).ToList();
+			return roots.ToArray().SelectMany(g => Tree(g, true)).OrderBy(c => c.enabledAt).ToList();
 		}
 
 		internal static GameObject Search(Func<GameObject, bool> match, bool inactiveToo)

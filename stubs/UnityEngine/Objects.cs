@@ -94,6 +94,8 @@ namespace UnityEngine
 	public class Component : Object
 	{
 		internal bool awoken, started;
+		// When its object last became active in the scene: scripts are updated in that order.
+		internal int enabledAt;
 		public GameObject gameObject { get; internal set; }
 		public Transform transform { get { return gameObject.transform; } }
 		public string tag { get { return gameObject.tag; } set { gameObject.tag = value; } }
