@@ -145,6 +145,7 @@ public static class GameStart
 		dn.daySkyBox = new Material { name = "DaySky" };
 		dn.nightSkyBox = new Material { name = "NightSky" };
 		RenderSettings.skybox = dn.daySkyBox;
+		RenderSettings.fogColor = new Color(138f / 255f, 170f / 255f, 182f / 255f);
 
 		Box(Obj("Ground"), V(325, -0.5f, 325), V(700, 1, 700));
 		var pond = Obj("Pond");
