@@ -13,6 +13,7 @@ public class HudScreen : MonoBehaviour {
 	NpcSpawnController npcSpawnController;
 
 	GameObject mapNpcTarget;
+	int pauseDialogClosedFrame = -1;
 
 	public UITexture attackButton;
 	public UILabel avatarLvl;
@@ -156,7 +157,7 @@ public class HudScreen : MonoBehaviour {
 		{
 			UpDownButtonReleased();
 		}
-		if (Input.GetKeyUp(KeyCode.Escape) && Time.timeScale == 1)
+		if (Input.GetKeyUp(KeyCode.Escape) && Time.timeScale == 1 && Time.frameCount != pauseDialogClosedFrame)
 		{
 			PauseButton();
 		}
@@ -213,6 +214,7 @@ public class HudScreen : MonoBehaviour {
 	private void OnPauseDialogCanceled()
 	{
 		Time.timeScale = Time.timeScale == 1 ? 0 : 1;
+		pauseDialogClosedFrame = Time.frameCount;
 		dialogScreen.OnCanceled -= OnPauseDialogCanceled;
 		dialogScreen.OnConfirmed -= OnPauseDialogConfirmed;
 	}

@@ -169,5 +169,9 @@ public class MenuTests : GameTest
 		Assert.True(File.Exists(SaveFile));
 		Assert.Equal(1, Time.timeScale);
 		Assert.Equal(new[] { true, false }, Active("MainScreen", "Player"));
+		// The HUD, shown while the dialog is open, updates after it: the Escape that cancels does not pause again.
+		Run("send MainScreen ButtonQuit", "send MainScreen ButtonNewGame", "send HUD PauseButton", "press Escape", "release Escape", "wait 0.1");
+		Assert.Equal(1, Time.timeScale);
+		Assert.False(Obj("DialogScreen").activeSelf);
 	}
 }

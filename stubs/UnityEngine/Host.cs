@@ -336,6 +336,7 @@ namespace UnityEngine
 		public static float fixedDeltaTime { get; set; } = 0.02f;
 		public static float timeScale { get; set; } = 1;
 		public static float time { get { return (float)timeAsDouble; } }
+		public static int frameCount { get { return Host.frame; } }
 		internal static double timeAsDouble;
 		internal static float unscaledDeltaTime, realtimeSinceStartup;
 	}
