@@ -3,6 +3,7 @@ using UnityEngine;
 public class MainScreen : MonoBehaviour {
 
 	bool isDialogShown = false;
+	int dialogClosedFrame = -1;
 	public DialogScreen dialogScreen;
     public GameObject createCharacterScreen;
 	public TweenTransform mainMenuCamera;
@@ -97,6 +98,8 @@ public class MainScreen : MonoBehaviour {
 
     private void OnCanceled()
     {
+        isDialogShown = false;
+        dialogClosedFrame = Time.frameCount;
         dialogScreen.OnCanceled -= OnCanceled;
         dialogScreen.OnConfirmed -= OnConfirmed;
     }
@@ -105,8 +108,9 @@ public class MainScreen : MonoBehaviour {
     {
         if (Input.GetKeyUp(KeyCode.Escape))
         {
-            // isDialogShown keeps repeated Escape presses from adding the handlers twice.
-            if (!isDialogShown)
+            // isDialogShown keeps repeated Escape presses from adding the handlers twice; the Escape
+            // that closed the dialog does not open it again.
+            if (!isDialogShown && Time.frameCount != dialogClosedFrame)
             {
                 ButtonQuit();
             }

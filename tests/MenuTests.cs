@@ -91,6 +91,11 @@ public class MenuTests : GameTest
 		Assert.DoesNotContain("[Application] quit", Run("send DialogScreen Canceled", "wait 0.1"));
 		Assert.False(Obj("DialogScreen").activeSelf);
 		Assert.False(Host.QuitRequested);
+		Run("press Escape", "release Escape", "wait 0.1");
+		Assert.True(Obj("DialogScreen").activeSelf);
+		// The menu behind the open dialog comes back after it, so it updates after the dialog.
+		Run("open CreateCharacterScreen", "send CreateCharacterScreen ButtonBack", "press Escape", "release Escape", "wait 0.1");
+		Assert.False(Obj("DialogScreen").activeSelf);
 		Run("send MainScreen ButtonQuit");
 		Assert.True(Obj("DialogScreen").activeSelf);
 		Assert.Contains("[Application] quit", Run("send DialogScreen Confirmed"));
