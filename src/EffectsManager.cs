@@ -16,7 +16,7 @@ public class EffectsManager : MonoBehaviour
 		// unparented in world space.
 		float startRotZ = Random.Range(10, 60);
 		GameObject explosion = Instantiate(Resources.Load("Effects/slash") as GameObject, position, rotation) as GameObject;
-		explosion.GetComponent<ParticleSystem>().startRotation = startRotZ;
+		explosion.GetComponent<ParticleSystem>().startRotation = startRotZ * Mathf.Deg2Rad;
 	}
 
 	public static void Blood(Vector3 position, Transform parent)
