@@ -31,7 +31,7 @@ public static class Account
 {
     static AccountStorableData storableData;
     /// <summary>
-    /// 23 h 55 min in seconds: 23*3600 + 55*60 = 85500, five minutes short of a full day.
+    /// 23 h 55 min in seconds: 23*3600 + 55*60 = 86100, five minutes short of a full day.
     /// </summary>
     public const int notificationDelay = 23 * 60 * 60 + 55 * 60;
     public const int MAX_LEVEL = 30;

@@ -13,7 +13,7 @@ public class AttackCollider : MonoBehaviour
     void OnTriggerStay(Collider other)
     {
         // Player characters hit objects tagged "NPC"; everything else hits "Player".
-        if (other.tag == (player.isPlayer ? "NPC" : "Player"))
+        if (other.tag == (player.isPlayer ? Tags.NPC : Tags.Player))
         {
             // A living target enables attack; a dead one enables eating.
             bool targetIsAlive = other.gameObject.GetComponent<ICharacter>().IsAlive();
@@ -25,7 +25,7 @@ public class AttackCollider : MonoBehaviour
 
     void OnTriggerExit(Collider other)
     {
-        if (other.tag == (player.isPlayer ? "NPC" : "Player"))
+        if (other.tag == (player.isPlayer ? Tags.NPC : Tags.Player))
         {
             // The flags are cleared, but targetToAttack keeps pointing at the last target.
             player.CanAttack = false;

@@ -27,6 +27,6 @@ public class HashIDs : MonoBehaviour
     /// </summary>
     public static HashIDs Instance()
     {
-        return GameObject.FindWithTag("GameController").GetComponent<HashIDs>();
+        return GameObject.FindWithTag(Tags.GameController).GetComponent<HashIDs>();
     }
 }

@@ -40,7 +40,7 @@ public class HudScreen : MonoBehaviour {
 	private void Start () {
 		mapSize = mapBG.localSize.y*0.45f;
 		StartCoroutine(Actions.DelayCall(()=>{
-			player = GameObject.FindWithTag("Player").GetComponent<PlayerController>();
+			player = GameObject.FindWithTag(Tags.Player).GetComponent<PlayerController>();
 			player.OnHpChanged += OnHpChanged;
 			player.OnStealthChanged += OnStealthChanged;
 			player.OnEatDrinkStateChanged += OnEatDrinkStateChanged;
@@ -111,8 +111,8 @@ public class HudScreen : MonoBehaviour {
 
 	void OnExpChanged (int value)
 	{
-		xpText.text = Account.Level != 30 ? string.Format("{0}/{1}",Account.Experience, Account.levelXpTable[Account.Level-1]) : I18n.GetString("ui.maxlvl");
-		xpProgress.value = Account.Level != 30 ? (float)Account.Experience/(float)Account.levelXpTable[Account.Level-1] : 1;
+		xpText.text = Account.Level != Account.MAX_LEVEL ? string.Format("{0}/{1}",Account.Experience, Account.levelXpTable[Account.Level-1]) : I18n.GetString("ui.maxlvl");
+		xpProgress.value = Account.Level != Account.MAX_LEVEL ? (float)Account.Experience/(float)Account.levelXpTable[Account.Level-1] : 1;
 	}
 
 	void DownButtonPressed()

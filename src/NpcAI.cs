@@ -50,7 +50,7 @@ public class NpcAI : ICharacter {
 
 		protected void Start() {
 				HpCurrent = HpMax;
-				playerTransform = GameObject.FindWithTag("Player").transform;
+				playerTransform = GameObject.FindWithTag(Tags.Player).transform;
 				cachedRigidbody = GetComponent<Rigidbody>();
 				cachedTransform = transform;
 				anim = GetComponentInChildren<Animator>();

@@ -10,11 +10,11 @@ public class NpcEars : MonoBehaviour {
 
 		void Start() {
 				ai = transform.parent.GetComponent<NpcAI>();
-				player = GameObject.FindWithTag("Player").GetComponent<PlayerController>();
+				player = GameObject.FindWithTag(Tags.Player).GetComponent<PlayerController>();
 		}
 
 		void OnTriggerStay(Collider other) {
-				if (other.tag == "Player") {
+				if (other.tag == Tags.Player) {
 						bool condition = player.currentSpeed > hearSpeedThreshold && other.gameObject.GetComponent<ICharacter>().IsAlive();
 						if (condition) {
 								ai.IsHearEnemy = true;
@@ -26,7 +26,7 @@ public class NpcEars : MonoBehaviour {
 		}
 
 		void OnTriggerExit(Collider other) {
-				if (other.tag == "Player") {
+				if (other.tag == Tags.Player) {
 						CantHear();
 				}
 		}

@@ -9,13 +9,13 @@ public class NpcEyes : MonoBehaviour {
 		}
 
 		void OnTriggerEnter(Collider other) {
-				if (other.tag == "Player" && other.gameObject.GetComponent<ICharacter>().IsAlive()) {
+				if (other.tag == Tags.Player && other.gameObject.GetComponent<ICharacter>().IsAlive()) {
 						ai.IsSeeEnemy = true;
 				}
 		}
 
 		void OnTriggerExit(Collider other) {
-				if (other.tag == "Player") {
+				if (other.tag == Tags.Player) {
 						ai.IsSeeEnemy = false;
 				}
 		}

@@ -149,7 +149,7 @@ public class PlayerController : ICharacter
 			RaycastHit ray;
 			Physics.Raycast(new Ray(cachedTransform.position + Vector3.up + cachedTransform.forward*2, Vector3.up*-1),
 				out ray, 2);
-			isNearWater = ray.collider != null && ray.collider.gameObject.layer == 4;
+			isNearWater = ray.collider != null && ray.collider.gameObject.layer == Tags.LayerWater;
 			if (!CanEat)
 			{
 				EatDrinkStateProp = isNearWater ? EatDrinkState.Drink : EatDrinkState.None;
@@ -339,7 +339,7 @@ public class PlayerController : ICharacter
 	{
 		EffectsManager.LevelUp(cachedTransform.position, cachedTransform);
 		NotificationLabel.GetLabel1().SetText(I18n.GetString("ui.levelup"), 3, true);
-		if (value == 30)
+		if (value == Account.MAX_LEVEL)
 		{
 			StartCoroutine(Actions.DelayCall(() =>
 			{
@@ -430,7 +430,7 @@ public class PlayerController : ICharacter
 	{
 		var id = 1488;
 		Prime31.EtceteraAndroid.cancelNotification(id);
-		Prime31.EtceteraAndroid.scheduleNotification(86100, I18n.GetString("ui.notification_title"), I18n.GetString(Account.Level < 30 ? "ui.notification_subtitle_no_max_lvl": "ui.notification_subtitle_max_lvl"), "", "", id);
+		Prime31.EtceteraAndroid.scheduleNotification(Account.notificationDelay, I18n.GetString("ui.notification_title"), I18n.GetString(Account.Level < Account.MAX_LEVEL ? "ui.notification_subtitle_no_max_lvl": "ui.notification_subtitle_max_lvl"), "", "", id);
 	}
 
 	protected override bool IsCrit()

@@ -9,7 +9,7 @@ public class SoundController : MonoBehaviour {
     public static SoundController Instance()
     {
         // Searches by tag on every call and needs an object tagged GameController.
-        return GameObject.FindWithTag("GameController").GetComponent<SoundController>();
+        return GameObject.FindWithTag(Tags.GameController).GetComponent<SoundController>();
     }
 	
 }
