@@ -43,7 +43,7 @@ public static class Account
     public static int[] packMemberAttackMin = new int[] { 10, 11, 12, 15 };
     public static int[] packMemberAttackMax = new int[] { 20, 22, 24, 30 };
     public static int[] packMemberCrit = new int[] { 5, 10, 15, 20 };
-    public static float[] packMemberSize = new float[] { .6f, .75f, 01.2f, 1.4f };
+    public static float[] packMemberSize = new float[] { .6f, .75f, 1.2f, 1.4f };
     #endregion
 
     //lvl 30

@@ -6,7 +6,7 @@ public class EffectsManager : MonoBehaviour
 	public static void LevelUp(Vector3 position, Transform parent)
 	{
 		// Rotated to face down (-up) and parented, so the effect follows the target.
-		GameObject explosion = Instantiate(Resources.Load("Effects/powerUpD") as GameObject, position, Quaternion.LookRotation(-Vector3.up)) as GameObject;
+		GameObject explosion = Instantiate(Resources.Load("Effects/powerUpD") as GameObject, position, Quaternion.LookRotation(-Vector3.up));
 		explosion.transform.parent = parent;
 	}
 
@@ -15,7 +15,7 @@ public class EffectsManager : MonoBehaviour
 		// Integer arguments give whole degrees from 10 to 59. Unlike the others, the slash is left
 		// unparented in world space.
 		float startRotZ = Random.Range(10, 60);
-		GameObject explosion = Instantiate(Resources.Load("Effects/slash") as GameObject, position, rotation) as GameObject;
+		GameObject explosion = Instantiate(Resources.Load("Effects/slash") as GameObject, position, rotation);
 		explosion.GetComponent<ParticleSystem>().startRotation = startRotZ * Mathf.Deg2Rad;
 	}
 

@@ -112,7 +112,7 @@ public class HudScreen : MonoBehaviour {
 	void OnExpChanged (int value)
 	{
 		xpText.text = Account.Level != Account.MAX_LEVEL ? string.Format("{0}/{1}",Account.Experience, Account.levelXpTable[Account.Level-1]) : I18n.GetString("ui.maxlvl");
-		xpProgress.value = Account.Level != Account.MAX_LEVEL ? (float)Account.Experience/(float)Account.levelXpTable[Account.Level-1] : 1;
+		xpProgress.value = Account.Level != Account.MAX_LEVEL ? (float)Account.Experience/Account.levelXpTable[Account.Level-1] : 1;
 	}
 
 	void DownButtonPressed()
@@ -191,7 +191,7 @@ public class HudScreen : MonoBehaviour {
 		Vector3 targetForward = (mapNpcTarget.transform.position - player.transform.position);
 		Vector2 targetRot = new Vector2(targetForward.x, targetForward.z);
 		float sign = Mathf.Sign(Vector2.Dot(right, targetRot));
-		mapDot.transform.parent.transform.rotation = Quaternion.Euler(new Vector3(0,0,-sign * Vector2.Angle(fwd, targetRot)));
+		mapDot.transform.parent.rotation = Quaternion.Euler(new Vector3(0,0,-sign * Vector2.Angle(fwd, targetRot)));
 	}
 	
 	private void PauseButton()

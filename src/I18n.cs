@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using System.IO;
 using OnePF;
 
 public static class I18n
@@ -20,18 +19,13 @@ public static class I18n
 		TextAsset txtAsset = (TextAsset)Resources.Load(@"i18n/en", typeof(TextAsset));
 		if (txtAsset != null)
 		{
-			var txtReader = new StringReader(txtAsset.text);
-			if (txtReader != null)
+			var obj = new JSON();
+			obj.serialized = txtAsset.text;
+			foreach (KeyValuePair<string, object> item in obj.fields)
 			{
-				string serialized = txtReader.ReadToEnd();
-				var obj = new JSON();
-				obj.serialized = serialized;
-				foreach (KeyValuePair<string, object> item in obj.fields)
-				{
-					defaultTextDict.Add(item.Key,item.Value.ToString());
-				}
-				textDict = defaultTextDict;
+				defaultTextDict.Add(item.Key,item.Value.ToString());
 			}
+			textDict = defaultTextDict;
 		}
 		if (IsRussian())
 		{
@@ -39,17 +33,12 @@ public static class I18n
 			txtAsset = (TextAsset)Resources.Load(fileName, typeof(TextAsset));
 			if (txtAsset != null)
 			{
-				var txtReader = new StringReader(txtAsset.text);
-				if (txtReader != null)
+				var obj = new JSON();
+				obj.serialized = txtAsset.text;
+				foreach (KeyValuePair<string, object> item in obj.fields)
 				{
-					string serialized = txtReader.ReadToEnd();
-					var obj = new JSON();
-					obj.serialized = serialized;
-					foreach (KeyValuePair<string, object> item in obj.fields)
-					{
-						textDict.Remove(item.Key);
-						textDict.Add(item.Key,item.Value.ToString());
-					}
+					textDict.Remove(item.Key);
+					textDict.Add(item.Key,item.Value.ToString());
 				}
 			}
 		}

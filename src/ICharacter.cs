@@ -124,7 +124,7 @@ public class ICharacter : MonoBehaviour
 
 	protected void ShowPopup(string text, Color color, float destroyTime = 2, float yOffset = 2)
 	{
-		var popup = (GameObject)Instantiate(transform.Find("Popup").gameObject);
+		var popup = Instantiate(transform.Find("Popup").gameObject);
 		var cameraTransform = Camera.main.transform;
 		popup.transform.position = cameraTransform.position + cameraTransform.forward * 9 + cameraTransform.up * yOffset;
 		var popupTextMesh = popup.GetComponent<TextMesh>();

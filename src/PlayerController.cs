@@ -1,10 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Linq.Expressions;
 using UnityEngine;
-using Object = System.Object;
-using Random = System.Random;
 
 
 public class PlayerController : ICharacter
@@ -258,7 +255,7 @@ public class PlayerController : ICharacter
 				tween.to = targetToAttack.transform.position;
 				tween.ResetToBeginning();
 				tween.PlayForward();
-				yield return new WaitForSeconds(1*Time.timeScale*1);
+				yield return new WaitForSeconds(Time.timeScale);
 				anim.SetBool(hash.attack, false);
 				Time.timeScale = 1f;
 				Camera.main.transform.position = anchorDefault.position;
@@ -292,7 +289,7 @@ public class PlayerController : ICharacter
 
 	private void OnExpChanged(int value)
 	{
-		Color color = new Color(0.9019608f, 0.78431374f, 0.43137255f);
+		Color color = new Color(230f/255, 200f/255, 110f/255);
 		ShowPopup(string.Format(I18n.GetString("ui.exp_received"), value), color, 2, 0);
 	}
 
@@ -365,7 +362,7 @@ public class PlayerController : ICharacter
 		{
 			var member = packMembers[i].GetComponent<PackMemberAI>();
 			UpdatePackMemberGrow(member);
-			member.GetComponent<PackMemberAI>().memberNumber = i + 1;
+			member.memberNumber = i + 1;
 		}
 	}
 
