@@ -15,8 +15,8 @@ public class NpcEars : MonoBehaviour {
 
 		void OnTriggerStay(Collider other) {
 				if (other.tag == Tags.Player) {
-						bool condition = player.currentSpeed > hearSpeedThreshold && other.gameObject.GetComponent<ICharacter>().IsAlive();
-						if (condition) {
+						bool canHear = player.currentSpeed > hearSpeedThreshold && other.gameObject.GetComponent<ICharacter>().IsAlive();
+						if (canHear) {
 								ai.IsHearEnemy = true;
 								StopAllCoroutines();
 						} else {
